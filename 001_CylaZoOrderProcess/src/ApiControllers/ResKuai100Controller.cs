@@ -1,12 +1,9 @@
-using CylaZo.Core.Models;
-using CylaZo.Core.ModelExtends;
 using CylaZo.Data;
 using CylaZo.Data.Services;
 using CylaZo.OrderProcess.ApiModels;
 using CylaZo.OrderProcess.Models;
 using CylaZo.OrderProcess.Services;
 using CylaZo.WebApi.Models;
-using CylaZo.WebApi.Service;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -10,6 +10,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Net;
 using System.Text;
 using System.Net.Security;
+using System.Configuration;
 
 namespace CylaZo.OrderProcess.Services
 {
@@ -188,9 +189,10 @@ namespace CylaZo.OrderProcess.Services
             paramsm.Add("sign", sign);
 
             //发送POST请求
-            HttpWebResponse wr = CreatePostHttpResponse(url, paramsm, coding);
+            HttpWebResponse wr = CreatePostHttpResponse(ConfigurationManager.AppSettings["Kuaidi100QueryUrl"] ?? url, paramsm, coding);
 
             var res = new StreamReader(wr.GetResponseStream()).ReadToEnd();
+            wr.Close();
             var temp = Newtonsoft.Json.JsonConvert.DeserializeObject<ApiModels.ResKuai100Model>(res);
             return temp;
 

@@ -1,0 +1,1 @@
+<%@ Application Inherits="CylaZo.Web.WebApiApplication" Language="C#" %>
