@@ -20,8 +20,8 @@ namespace CylaZo.Tests
     /// </summary>
     public static class TestSite
     {
-        public static readonly string Folder = Path.Combine(Path.GetTempPath(), "cylazo-tests-" + Guid.NewGuid().ToString("N"));
-        public static readonly string CourierData = Path.Combine(Folder, "kuaidi100.json");
+        private static readonly string Folder = Path.Combine(Path.GetTempPath(), "cylazo-tests-" + Guid.NewGuid().ToString("N"));
+        private static readonly string CourierData = Path.Combine(Folder, "kuaidi100.json");
         private static readonly HttpConfiguration Config = new HttpConfiguration();
         private static readonly HttpServer Server = new HttpServer(Config);
 
@@ -30,7 +30,6 @@ namespace CylaZo.Tests
             Directory.CreateDirectory(Folder);
             AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
             WebApiApplication.Register(Config);
-            Config.EnsureInitialized();
         }
 
         public static ICurrencyService Data => (ICurrencyService)Config.DependencyResolver.GetService(typeof(ICurrencyService));
