@@ -62,7 +62,7 @@ namespace CylaZo.Tests
         {
             var salesPerson = NewMember(MemberType.SalesPerson, password: "secret");
             var child = NewMember(MemberType.Customer, salesPerson.Id);
-            NewMember(MemberType.Customer, salesPerson.Id);
+            NewOrder(NewMember(MemberType.Customer, salesPerson.Id), 5, PayStatus.Success);
             NewOrder(NewMember(MemberType.Customer), 1000, PayStatus.Success);
             NewOrder(child, 100, PayStatus.Success);
             NewOrder(child, 50, PayStatus.Unpaid);
@@ -73,10 +73,12 @@ namespace CylaZo.Tests
             var url = "SalesPerson/MyChildsFee?beginTime=2026-12-01&endTime=2026-12-15&isPay=";
             var all = TestSite.Get(url + "false", salesPerson.PhoneNumber + ":secret")["Data"];
             Assert.Equal(2, (int)all["TotalCount"]);
-            Assert.Equal(150m, (decimal)all["TotalFee"]);
-            Assert.Equal(150m, (decimal)all["MemberFee"].Single(m => (string)m["Id"] == child.Id)["TotalFee"]);
+            Assert.Equal(175m, (decimal)all["TotalFee"]);
+            Assert.Equal(170m, (decimal)all["MemberFee"].Single(m => (string)m["Id"] == child.Id)["TotalFee"]);
 
-            Assert.Equal(100m, (decimal)TestSite.Get(url + "true", salesPerson.PhoneNumber + ":secret")["Data"]["TotalFee"]);
+            var paidPage = TestSite.Get(url + "true&limit=1", salesPerson.PhoneNumber + ":secret")["Data"];
+            Assert.Single(paidPage["MemberFee"]);
+            Assert.Equal(125m, (decimal)paidPage["TotalFee"]);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace CylaZo.MemberCenter.Service
         {
             var childs = _currencyService.GetList<Member>(x => x.ParentIds == userId && x.MemberType == MemberType.Customer);
 
-            var memberFee = childs.Select(item => new { item, ordersFee = _currencyService.GetList<Order>(x => x.MemberId == item.Id && (!isPay || x.PayStatus == PayStatus.Success) && x.CreateTime >= beginTime && x.CreateTime <= endTime && x.OrderStatus != OrderStatus.Canceled && x.OrderStatus != OrderStatus.Completed) })
+            var memberFee = childs.Select(item => new { item, ordersFee = _currencyService.GetList<Order>(x => x.MemberId == item.Id && (!isPay || x.PayStatus == PayStatus.Success) && x.CreateTime >= beginTime && x.CreateTime <= endTime && x.OrderStatus != OrderStatus.Canceled) })
                 .Select(o => new MemberFeeModel()
                 {
                     Id = o.item.Id,
@@ -34,7 +34,7 @@ namespace CylaZo.MemberCenter.Service
                 TotalCount = childs.Count(),
                 MemberFee = memberFee.Skip((pageNo - 1) * limit).Take(limit).ToList()
             };
-            model.TotalFee = model.MemberFee.Sum(x => x.TotalFee);
+            model.TotalFee = memberFee.Sum(x => x.TotalFee);
             return model;
         }
 
