@@ -46,22 +46,22 @@ namespace CylaZo.OrderProcess.ApiControllers
             if (orderLogistics == null)
             {
                 //主动请求物流信息
-                var kuai100ResHobyModel = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
-                if (kuai100ResHobyModel == null || kuai100ResHobyModel.State == null)
-                    throw new WebApiInnerException("0002", "物流查询失败:" + kuai100ResHobyModel?.Message);
+                var resKuai100Model = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
+                if (resKuai100Model == null || resKuai100Model.State == null)
+                    throw new WebApiInnerException("0002", "物流查询失败:" + resKuai100Model?.Message);
                 orderLogistics = new OrderLogistics
                 {
                     OrderId = orderId,
-                    State = Convert.ToInt32(kuai100ResHobyModel.State),
-                    ComPany = kuai100ResHobyModel.Com,
-                    Number = kuai100ResHobyModel.Nu,
+                    State = Convert.ToInt32(resKuai100Model.State),
+                    ComPany = resKuai100Model.Com,
+                    Number = resKuai100Model.Nu,
                     UpdateTime = DateTime.Now,
                 };
                 orderLogistics.Id = _resKuai100Service.SaveOrderLogistics(orderLogistics);
                 var orderLogisticsDetails = new List<OrderLogisticsDetail>();
-                if (kuai100ResHobyModel.Data != null && kuai100ResHobyModel.Data.Count > 0)
+                if (resKuai100Model.Data != null && resKuai100Model.Data.Count > 0)
                 {
-                    foreach (var resData in kuai100ResHobyModel.Data)
+                    foreach (var resData in resKuai100Model.Data)
                     {
                         OrderLogisticsDetail orderLogisticsDetail = new OrderLogisticsDetail
                         {
@@ -76,7 +76,7 @@ namespace CylaZo.OrderProcess.ApiControllers
                 }
                 _resKuai100Service.Createlist(orderLogisticsDetails);
 
-                var details = kuai100ResHobyModel.Data?.Select(d => new ApiOrderLogisticsDetail(d)).ToList();
+                var details = resKuai100Model.Data?.Select(d => new ApiOrderLogisticsDetail(d)).ToList();
                 var result = new
                 {
                     OrderLogisticsDetailModels = details,
@@ -91,18 +91,18 @@ namespace CylaZo.OrderProcess.ApiControllers
                 if (orderLogistics.State != 3)
                 {
                     //主动请求物流信息
-                    var kuai100ResHobyModel = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
-                    if (kuai100ResHobyModel == null || kuai100ResHobyModel.State == null)
-                        throw new WebApiInnerException("0002", "物流查询失败:" + kuai100ResHobyModel?.Message);
-                    orderLogistics.State = Convert.ToInt32(kuai100ResHobyModel.State);
+                    var resKuai100Model = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
+                    if (resKuai100Model == null || resKuai100Model.State == null)
+                        throw new WebApiInnerException("0002", "物流查询失败:" + resKuai100Model?.Message);
+                    orderLogistics.State = Convert.ToInt32(resKuai100Model.State);
                     orderLogistics.UpdateTime = DateTime.Now;
                     _resKuai100Service.UpdateOrderLogistics(orderLogistics);
                     _resKuai100Service.DeleteOrderLogisticsDetail(orderLogistics.Id);
 
                     var orderLogisticsDetails = new List<OrderLogisticsDetail>();
-                    if (kuai100ResHobyModel.Data != null && kuai100ResHobyModel.Data.Count > 0)
+                    if (resKuai100Model.Data != null && resKuai100Model.Data.Count > 0)
                     {
-                        foreach (var resData in kuai100ResHobyModel.Data)
+                        foreach (var resData in resKuai100Model.Data)
                         {
                             OrderLogisticsDetail orderLogisticsDetail = new OrderLogisticsDetail
                             {
@@ -116,7 +116,7 @@ namespace CylaZo.OrderProcess.ApiControllers
 
                     }
                     _resKuai100Service.Createlist(orderLogisticsDetails);
-                    var details = kuai100ResHobyModel.Data?.Select(d=>new ApiOrderLogisticsDetail(d)).ToList();
+                    var details = resKuai100Model.Data?.Select(d=>new ApiOrderLogisticsDetail(d)).ToList();
                     var result = new
                     {
                         OrderLogisticsDetailModels = details,
@@ -159,22 +159,22 @@ namespace CylaZo.OrderProcess.ApiControllers
             if (orderLogistics == null)
             {
                 //主动请求物流信息
-                var kuai100ResHobyModel = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
-                if (kuai100ResHobyModel == null || kuai100ResHobyModel.State == null)
-                    throw new WebApiInnerException("0002", "物流查询失败:" + kuai100ResHobyModel?.Message);
+                var resKuai100Model = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
+                if (resKuai100Model == null || resKuai100Model.State == null)
+                    throw new WebApiInnerException("0002", "物流查询失败:" + resKuai100Model?.Message);
                 orderLogistics = new OrderLogistics
                 {
                     OrderId = orderId,
-                    State = Convert.ToInt32(kuai100ResHobyModel.State),
-                    ComPany = kuai100ResHobyModel.Com,
-                    Number = kuai100ResHobyModel.Nu,
+                    State = Convert.ToInt32(resKuai100Model.State),
+                    ComPany = resKuai100Model.Com,
+                    Number = resKuai100Model.Nu,
                     UpdateTime = DateTime.Now,
                 };
                 orderLogistics.Id = _resKuai100Service.SaveOrderLogistics(orderLogistics);
                 var orderLogisticsDetails = new List<OrderLogisticsDetail>();
-                if (kuai100ResHobyModel.Data != null && kuai100ResHobyModel.Data.Count > 0)
+                if (resKuai100Model.Data != null && resKuai100Model.Data.Count > 0)
                 {
-                    foreach (var resData in kuai100ResHobyModel.Data)
+                    foreach (var resData in resKuai100Model.Data)
                     {
                         OrderLogisticsDetail orderLogisticsDetail = new OrderLogisticsDetail
                         {
@@ -206,18 +206,18 @@ namespace CylaZo.OrderProcess.ApiControllers
                 if (orderLogistics.State != 3)
                 {
                     //主动请求物流信息
-                    var kuai100ResHobyModel = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
-                    if (kuai100ResHobyModel == null || kuai100ResHobyModel.State == null)
-                        throw new WebApiInnerException("0002", "物流查询失败:" + kuai100ResHobyModel?.Message);
-                    orderLogistics.State = Convert.ToInt32(kuai100ResHobyModel.State);
+                    var resKuai100Model = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
+                    if (resKuai100Model == null || resKuai100Model.State == null)
+                        throw new WebApiInnerException("0002", "物流查询失败:" + resKuai100Model?.Message);
+                    orderLogistics.State = Convert.ToInt32(resKuai100Model.State);
                     orderLogistics.UpdateTime = DateTime.Now;
                     _resKuai100Service.UpdateOrderLogistics(orderLogistics);
                     _resKuai100Service.DeleteOrderLogisticsDetail(orderLogistics.Id);
 
                     var orderLogisticsDetails = new List<OrderLogisticsDetail>();
-                    if (kuai100ResHobyModel.Data != null && kuai100ResHobyModel.Data.Count > 0)
+                    if (resKuai100Model.Data != null && resKuai100Model.Data.Count > 0)
                     {
-                        foreach (var resData in kuai100ResHobyModel.Data)
+                        foreach (var resData in resKuai100Model.Data)
                         {
                             OrderLogisticsDetail orderLogisticsDetail = new OrderLogisticsDetail
                             {
