@@ -46,7 +46,7 @@ namespace CylaZo.OrderProcess.ApiControllers
             if (orderLogistics == null)
             {
                 //主动请求物流信息
-                var resKuai100Model = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
+                var resKuai100Model = _resKuai100Service.Query(order.ShippingCode, order.ShippingNo);
                 if (resKuai100Model == null || resKuai100Model.State == null)
                     throw new WebApiInnerException("0002", "物流查询失败:" + resKuai100Model?.Message);
                 orderLogistics = new OrderLogistics
@@ -91,7 +91,7 @@ namespace CylaZo.OrderProcess.ApiControllers
                 if (orderLogistics.State != 3)
                 {
                     //主动请求物流信息
-                    var resKuai100Model = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
+                    var resKuai100Model = _resKuai100Service.Query(order.ShippingCode, order.ShippingNo);
                     if (resKuai100Model == null || resKuai100Model.State == null)
                         throw new WebApiInnerException("0002", "物流查询失败:" + resKuai100Model?.Message);
                     orderLogistics.State = Convert.ToInt32(resKuai100Model.State);
@@ -159,7 +159,7 @@ namespace CylaZo.OrderProcess.ApiControllers
             if (orderLogistics == null)
             {
                 //主动请求物流信息
-                var resKuai100Model = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
+                var resKuai100Model = _resKuai100Service.Query(order.ShippingCode, order.ShippingNo);
                 if (resKuai100Model == null || resKuai100Model.State == null)
                     throw new WebApiInnerException("0002", "物流查询失败:" + resKuai100Model?.Message);
                 orderLogistics = new OrderLogistics
@@ -206,7 +206,7 @@ namespace CylaZo.OrderProcess.ApiControllers
                 if (orderLogistics.State != 3)
                 {
                     //主动请求物流信息
-                    var resKuai100Model = _resKuai100Service.Main(order.ShippingCode, order.ShippingNo);
+                    var resKuai100Model = _resKuai100Service.Query(order.ShippingCode, order.ShippingNo);
                     if (resKuai100Model == null || resKuai100Model.State == null)
                         throw new WebApiInnerException("0002", "物流查询失败:" + resKuai100Model?.Message);
                     orderLogistics.State = Convert.ToInt32(resKuai100Model.State);

@@ -19,7 +19,7 @@ namespace CylaZo.OrderProcess.Services
         /// <param name="typeCom">快递公司编码</param>
         /// <param name="nu">物流单号</param>
         /// <returns></returns>
-        ResKuai100Model Main(string typeCom, string nu);
+        ResKuai100Model Query(string typeCom, string nu);
         /// <summary>
         /// 添加物流信息
         /// </summary>

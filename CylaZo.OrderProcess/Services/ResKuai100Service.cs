@@ -159,7 +159,7 @@ namespace CylaZo.OrderProcess.Services
         /// <param name="typeCom">快递公司编码</param>
         /// <param name="nu">物流单号</param>
         /// <returns></returns>
-        public ApiModels.ResKuai100Model Main(string typeCom, string nu)
+        public ApiModels.ResKuai100Model Query(string typeCom, string nu)
         {
             //查询地址
             const string url = "http://poll.kuaidi100.com/poll/query.do";
