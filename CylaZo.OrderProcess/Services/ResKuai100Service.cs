@@ -71,8 +71,7 @@ namespace CylaZo.OrderProcess.Services
         {
             using (var dbContext = new OrderProcessDbContext())
             {
-                var test = "delete from bnt_Order_Logistics_detail where OrderLogisticsId=@p0";
-                return dbContext.Database.ExecuteSqlCommand(test, orderLogisticsId);
+                return dbContext.Database.ExecuteSqlCommand("delete from bnt_Order_Logistics_detail where OrderLogisticsId=@p0", orderLogisticsId);
 
             }
         }
@@ -117,10 +116,9 @@ namespace CylaZo.OrderProcess.Services
         /// <returns>HttpWebResponse.</returns>
         public static HttpWebResponse CreatePostHttpResponse(string url, IDictionary<string, string> parameters, Encoding charset)
         {
-            HttpWebRequest request = null;
-            //HTTPSQ请求
+            //HTTPS请求
             ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
-            request = WebRequest.Create(url) as HttpWebRequest;
+            HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
             request.ProtocolVersion = HttpVersion.Version10;
             request.Method = "POST";
             request.ContentType = "application/x-www-form-urlencoded";
@@ -166,35 +164,33 @@ namespace CylaZo.OrderProcess.Services
 
             Encoding coding = Encoding.GetEncoding("utf-8");
 
-            string number = nu;
             //入参
-            string param = "{\"com\":\"" + typeCom + "\",\"num\":\"" + number + "\",\"from\":\"\",\"to\":\"\"}";
+            string param = "{\"com\":\"" + typeCom + "\",\"num\":\"" + nu + "\",\"from\":\"\",\"to\":\"\"}";
             string key = "YOUR_CUSTOMER_KEY";
             string secret = "YOUR_SECRET";
             var md5 = new MD5CryptoServiceProvider();
-            var bytes = Encoding.GetEncoding("UTF-8").GetBytes(param + secret + key);
-            var fileMd5 = md5.ComputeHash(bytes);
+            var bytes = coding.GetBytes(param + secret + key);
+            var hash = md5.ComputeHash(bytes);
             String signs = "";
-            for (int i = 0; i < fileMd5.Length; i++)
+            for (int i = 0; i < hash.Length; i++)
             {
-                signs += fileMd5[i].ToString("x2");
+                signs += hash[i].ToString("x2");
 
             }
             string sign = signs.ToUpper();
 
             //请求构造
-            IDictionary<string, string> paramsm = new Dictionary<string, string>();
-            paramsm.Add("param", param);
-            paramsm.Add("customer", key);
-            paramsm.Add("sign", sign);
+            IDictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters.Add("param", param);
+            parameters.Add("customer", key);
+            parameters.Add("sign", sign);
 
             //发送POST请求
-            HttpWebResponse wr = CreatePostHttpResponse(ConfigurationManager.AppSettings["Kuaidi100QueryUrl"] ?? url, paramsm, coding);
+            HttpWebResponse wr = CreatePostHttpResponse(ConfigurationManager.AppSettings["Kuaidi100QueryUrl"] ?? url, parameters, coding);
 
             var res = new StreamReader(wr.GetResponseStream()).ReadToEnd();
             wr.Close();
-            var temp = Newtonsoft.Json.JsonConvert.DeserializeObject<ApiModels.ResKuai100Model>(res);
-            return temp;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiModels.ResKuai100Model>(res);
 
         }
 
