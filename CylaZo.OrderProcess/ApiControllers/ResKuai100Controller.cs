@@ -34,7 +34,7 @@ namespace CylaZo.OrderProcess.ApiControllers
         [HttpGet]
         public ApiResult ResKuai(Guid orderId)
         {
-            var _result = new ApiResult();
+            var apiResult = new ApiResult();
             if (orderId.Equals(Guid.Empty))
             {
                 throw new ArgumentNullException("订单Id");
@@ -83,7 +83,7 @@ namespace CylaZo.OrderProcess.ApiControllers
                     order.ShippingName,
                     order.ShippingNo
                 };
-                _result.SetData(result, false);
+                apiResult.SetData(result, false);
             }
             else
             {
@@ -123,7 +123,7 @@ namespace CylaZo.OrderProcess.ApiControllers
                         order.ShippingName,
                         order.ShippingNo
                     };
-                    _result.SetData(result, false);
+                    apiResult.SetData(result, false);
                 }
                 else
                 {
@@ -134,12 +134,12 @@ namespace CylaZo.OrderProcess.ApiControllers
                         order.ShippingName,
                         order.ShippingNo
                     };
-                    _result.SetData(result, false);
+                    apiResult.SetData(result, false);
                 }
                
 
             }
-            return _result;
+            return apiResult;
         }
         /// <summary>
         /// 查询订单最新物流信息
@@ -147,7 +147,7 @@ namespace CylaZo.OrderProcess.ApiControllers
         [HttpGet]
         public ApiResult NewResKuai(Guid orderId)
         {
-            var _result = new ApiResult();
+            var apiResult = new ApiResult();
             if (orderId.Equals(Guid.Empty))
             {
                 throw new ArgumentNullException("订单Id");
@@ -197,7 +197,7 @@ namespace CylaZo.OrderProcess.ApiControllers
                         StateContext = recentlyModel.Context,
                         StateAddTime = recentlyModel.Time,
                     };
-                    _result.SetData(result, false);
+                    apiResult.SetData(result, false);
                 }
 
             }
@@ -240,7 +240,7 @@ namespace CylaZo.OrderProcess.ApiControllers
                             StateContext = recentlyModel.Context,
                             StateAddTime = recentlyModel.Time,
                         };
-                        _result.SetData(result, false);
+                        apiResult.SetData(result, false);
                     }
 
 
@@ -256,13 +256,13 @@ namespace CylaZo.OrderProcess.ApiControllers
                             StateContext = recentlyModel.Context,
                             StateAddTime = recentlyModel.Time,
                         };
-                        _result.SetData(result, false);
+                        apiResult.SetData(result, false);
                     }
 
                 }
 
             }
-            return _result;
+            return apiResult;
         }
 
     }
