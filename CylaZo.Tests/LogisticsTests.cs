@@ -39,7 +39,7 @@ namespace CylaZo.Tests
             Assert.Equal("R1", (string)data["ShippingNo"]);
             Assert.Equal("圆通速递", (string)data["ShippingName"]);
             Assert.Equal(new[] { "到达转运中心", "揽收" }, data["OrderLogisticsDetailModels"].Select(d => (string)d["Context"]));
-            var stored = TestSite.Data.GetSingleByConditon<OrderLogistics>(o => o.OrderId == orderId);
+            var stored = TestSite.Data.GetSingleByCondition<OrderLogistics>(o => o.OrderId == orderId);
             Assert.Equal(2, TestSite.Data.GetList<OrderLogisticsDetail>(d => d.OrderLogisticsId == stored.Id).Count);
         }
 

@@ -42,7 +42,7 @@ namespace CylaZo.OrderProcess.ApiControllers
             var order = _currencyService.GetSingleById<Models.Order>(orderId);
             if (order == null)
                 throw new WebApiInnerException("0001", "订单不存在");
-            var orderLogistics = _currencyService.GetSingleByConditon<OrderLogistics>(o => o.OrderId == orderId);
+            var orderLogistics = _currencyService.GetSingleByCondition<OrderLogistics>(o => o.OrderId == orderId);
             if (orderLogistics == null)
             {
                 //主动请求物流信息
@@ -155,7 +155,7 @@ namespace CylaZo.OrderProcess.ApiControllers
             var order = _currencyService.GetSingleById<Models.Order>(orderId);
             if (order == null)
                 throw new WebApiInnerException("0001", "订单不存在");
-            var orderLogistics = _currencyService.GetSingleByConditon<OrderLogistics>(o => o.OrderId == orderId);
+            var orderLogistics = _currencyService.GetSingleByCondition<OrderLogistics>(o => o.OrderId == orderId);
             if (orderLogistics == null)
             {
                 //主动请求物流信息

@@ -20,7 +20,7 @@ namespace CylaZo.Data.Services
             }
         }
 
-        public T GetSingleByConditon<T>(Expression<Func<T, bool>> predicate) where T : class
+        public T GetSingleByCondition<T>(Expression<Func<T, bool>> predicate) where T : class
         {
             using (var dbContext = new OrderProcessDbContext())
             {

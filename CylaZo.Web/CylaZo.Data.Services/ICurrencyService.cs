@@ -11,7 +11,7 @@ namespace CylaZo.Data.Services
     {
         T GetSingleById<T>(object id) where T : class;
 
-        T GetSingleByConditon<T>(Expression<Func<T, bool>> predicate) where T : class;
+        T GetSingleByCondition<T>(Expression<Func<T, bool>> predicate) where T : class;
 
         bool Create<T>(T model) where T : class;
 

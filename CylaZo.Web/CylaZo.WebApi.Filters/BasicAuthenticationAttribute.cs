@@ -38,7 +38,7 @@ namespace CylaZo.WebApi.Filters
                 return null;
             var phoneNumber = credentials[0];
             var currencyService = (ICurrencyService)actionContext.Request.GetDependencyScope().GetService(typeof(ICurrencyService));
-            var member = currencyService.GetSingleByConditon<Member>(m => m.PhoneNumber == phoneNumber);
+            var member = currencyService.GetSingleByCondition<Member>(m => m.PhoneNumber == phoneNumber);
             return member != null && member.PasswordHash == HashPassword(member.Id, credentials[1]) ? member : null;
         }
 
